@@ -169,9 +169,9 @@ namespace QUAVEVEX.Client
 			int nCount=0;
 			
 			if (bUsingSecureLink)
-				parameter_list[nCount++] = Convert.ToString(MessageTypeEnum.RequestRegisterEx);
+				parameter_list[nCount++] = Convert.ToString(MessageTypeEnum.Secure_Registration);
 			else
-				parameter_list[nCount++] = Convert.ToString(MessageTypeEnum.RequestRegister);
+				parameter_list[nCount++] = Convert.ToString(MessageTypeEnum.Registration);
 			parameter_list[nCount++] = RegisterFieldEnum.ProductName + "=" + strProductName;
 			parameter_list[nCount++] = RegisterFieldEnum.ProductVersion + "=" + strProductVersion;
 			parameter_list[nCount++] = RegisterFieldEnum.CustomerName + "=" + customer_name;
@@ -250,10 +250,10 @@ namespace QUAVEVEX.Client
 				case ServerRegisterResponseEnum.Success:
 					ret  = RegisterResultEnum.Success;
 					break;
-				case ServerRegisterResponseEnum.SuccessWithKey:
+				case ServerRegisterResponseEnum.SuccessWithKeyRequest:
 					ret  = RegisterResultEnum.SuccessWithKeyRequest;
 					break;
-				case ServerRegisterResponseEnum.DatabaseFail:
+				case ServerRegisterResponseEnum.DatabaseAccessFail:
 					ret  = RegisterResultEnum.DatabaseAccessFail;
 					break;
 				
@@ -339,10 +339,10 @@ namespace QUAVEVEX.Client
 				case ServerRegisterResponseEnum.Success:
 					ret  = RegisterResultEnum.Success;
 					break;
-				case ServerRegisterResponseEnum.SuccessWithKey:
+				case ServerRegisterResponseEnum.SuccessWithKeyRequest:
 					ret  = RegisterResultEnum.SuccessWithKeyRequest;
 					break;
-				case ServerRegisterResponseEnum.DatabaseFail:
+				case ServerRegisterResponseEnum.DatabaseAccessFail:
 					ret  = RegisterResultEnum.DatabaseAccessFail;
 					break;
 				
@@ -372,9 +372,9 @@ namespace QUAVEVEX.Client
 			int nCount=0;
 			
 			if (bUsingSecureLink)
-				parameter_list[nCount++] = Convert.ToString(MessageTypeEnum.RequestActivationEx);
+				parameter_list[nCount++] = Convert.ToString(MessageTypeEnum.Secure_Activation);
 			else
-				parameter_list[nCount++] = Convert.ToString(MessageTypeEnum.RequestActivation);
+				parameter_list[nCount++] = Convert.ToString(MessageTypeEnum.Activation);
 			
 			parameter_list[nCount++] = ActivateFieldEnum.ProductName + "=" + strProductName;
 			parameter_list[nCount++] = ActivateFieldEnum.ProductVersion + "=" + strProductVersion;
@@ -427,11 +427,11 @@ namespace QUAVEVEX.Client
 				case ServerActivateResponseEnum.Success:
 					ret  = ActivateResultEnum.Success;
 					break;
-				case ServerActivateResponseEnum.DatabaseFail:
+				case ServerActivateResponseEnum.DatabaseAccessFail:
 					ret  = ActivateResultEnum.DatabaseAccessFail;
 					break;
 				
-				case ServerActivateResponseEnum.Exceed_MaxActivation:
+				case ServerActivateResponseEnum.TooManyActivations:
 					ret  = ActivateResultEnum.TooManyActivations;
 					break;
 				
@@ -529,11 +529,11 @@ namespace QUAVEVEX.Client
 				case ServerActivateResponseEnum.Success:
 					ret  = ActivateResultEnum.Success;
 					break;
-				case ServerActivateResponseEnum.DatabaseFail:
+				case ServerActivateResponseEnum.DatabaseAccessFail:
 					ret  = ActivateResultEnum.DatabaseAccessFail;
 					break;
 				
-				case ServerActivateResponseEnum.Exceed_MaxActivation:
+				case ServerActivateResponseEnum.TooManyActivations:
 					ret  = ActivateResultEnum.TooManyActivations;
 					break;
 				

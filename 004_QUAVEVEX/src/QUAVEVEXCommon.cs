@@ -50,6 +50,39 @@ namespace QUAVEVEX
     };
 
     /// <summary>
+    /// Register field enumeration
+    /// </summary>
+    public enum RegisterFieldEnum
+    {
+        /// <summary>
+        /// Each member's name is sent as the field name ("Name=value"), so renaming a member
+        /// changes the message.
+        /// </summary>
+        ProductName,
+        ProductVersion,
+        CustomerName,
+        EmailAddress,
+        ProductKey,
+        CompanyName,
+        Address,
+        PhoneNumber,
+        WorkingTitle,
+        HardwareCertificate,
+        HostName,
+        RequestKey
+    };
+
+    /// <summary>
+    /// Activate field enumeration
+    /// </summary>
+    public enum ActivateFieldEnum
+    {
+        ProductName,
+        ProductVersion,
+        ProductKey
+    };
+
+    /// <summary>
     /// USA state abbreviation enumeration
     /// </summary>
     public enum USAStatesAbbrevEnum

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Windows.Forms;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs code that opens modal windows on a thread of its own and answers each window that
+/// opens, on that window's thread, as a user would.
+/// </summary>
+static class Dialogs
+{
+	public static List<string> Run(Action action, Action<Form> answer)
+	{
+		List<string> seen = new List<string>();
+		Exception error = null;
+		Thread thread = new Thread(() => { try { action(); } catch (Exception e) { error = e; } });
+		thread.SetApartmentState(ApartmentState.STA);
+		thread.Start();
+		List<Form> answered = new List<Form>();
+		while (!thread.Join(100))
+		{
+			foreach (Form form in new List<Form>(FormsOpen()))
+			{
+				if (answered.Contains(form) || !form.Visible) continue;
+				answered.Add(form);
+				seen.Add(form.Text);
+				form.Invoke((MethodInvoker)(() => answer(form)));
+			}
+		}
+		if (error != null) throw new Exception("Failed in the dialog thread", error);
+		return seen;
+	}
+
+	static IEnumerable<Form> FormsOpen()
+	{
+		lock (Application.OpenForms)
+			foreach (Form form in Application.OpenForms)
+				yield return form;
+	}
+}
