@@ -26,7 +26,7 @@ static class Dialogs
 				if (answered.Contains(form) || !form.Visible) continue;
 				answered.Add(form);
 				seen.Add(form.Text);
-				form.Invoke((MethodInvoker)(() => answer(form)));
+				form.BeginInvoke((MethodInvoker)(() => answer(form)));
 			}
 		}
 		if (error != null) throw new Exception("Failed in the dialog thread", error);
