@@ -3,6 +3,7 @@ using Extensibility;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Core;
 using Microsoft.Win32;
+using QUAVEVEX.Client;
 
 namespace KAlert
 {

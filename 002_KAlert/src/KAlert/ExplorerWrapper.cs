@@ -12,6 +12,28 @@ namespace KAlert
 		private Outlook.Explorer Explorer;
 		private Office.CommandBarButton buttonReminderForwarding;
 
+		public ExplorerWrapper(Connect connect_instance, Outlook.Explorer explorer)
+		{
+			_connect_instance = connect_instance;
+			Explorer = explorer;
+
+			buttonReminderForwarding = (Office.CommandBarButton) Explorer.CommandBars["Standard"].Controls.Add(
+				Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
+			buttonReminderForwarding.Style = Office.MsoButtonStyle.msoButtonIconAndCaption;
+			buttonReminderForwarding.Click += new Office._CommandBarButtonEvents_ClickEventHandler(buttonReminderForwarding_Click);
+			((Outlook.ExplorerEvents_10_Event) Explorer).Close += new Outlook.ExplorerEvents_10_CloseEventHandler(Explorer_Close);
+
+			UpdateReminderForwardingStatus();
+		}
+
+		private void Explorer_Close()
+		{
+			((Outlook.ExplorerEvents_10_Event) Explorer).Close -= new Outlook.ExplorerEvents_10_CloseEventHandler(Explorer_Close);
+			buttonReminderForwarding.Click -= new Office._CommandBarButtonEvents_ClickEventHandler(buttonReminderForwarding_Click);
+			_connect_instance.OutlookItemSink.Remove(this);
+			_connect_instance.CheckOutlookClosing();
+		}
+
 		public void UpdateReminderForwardingStatus()
 		{
 			if (_connect_instance.bKAlertActivated)
@@ -84,7 +106,7 @@ namespace KAlert
 
 				// Both steps run only when the dialog is confirmed with OK.
 				_connect_instance.NotifyReminderOptions();
-				_connect_instance.SaveDalnoviaReminderProfile();
+				_connect_instance.SaveKonvertReminderProfile();
 			}
 			// The form is disposed explicitly because ShowDialog does not dispose it on close.
 			form.Dispose();
