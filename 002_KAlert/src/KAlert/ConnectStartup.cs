@@ -22,7 +22,7 @@ namespace KAlert
 			// The licence and trial check decides whether the add-in goes on at all.
 			if (!CanProgramStart())
 			{
-				Soldevio.Utility.LogWritingOperation("KAlert is not started: the trial has expired");
+				Soldevio.Utility.LogWritingOperation("KAlert is not started: the licence check refused it");
 				return;
 			}
 
