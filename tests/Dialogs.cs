@@ -21,7 +21,17 @@ static class Dialogs
 		List<Form> answered = new List<Form>();
 		while (!thread.Join(100))
 		{
-			foreach (Form form in new List<Form>(FormsOpen()))
+			List<Form> open = new List<Form>();
+			try
+			{
+				foreach (Form form in Application.OpenForms)
+					open.Add(form);
+			}
+			catch (InvalidOperationException)
+			{
+				continue;	// a window opened or closed meanwhile: look again
+			}
+			foreach (Form form in open)
 			{
 				if (answered.Contains(form) || !form.Visible) continue;
 				answered.Add(form);
@@ -31,12 +41,5 @@ static class Dialogs
 		}
 		if (error != null) throw new Exception("Failed in the dialog thread", error);
 		return seen;
-	}
-
-	static IEnumerable<Form> FormsOpen()
-	{
-		lock (Application.OpenForms)
-			foreach (Form form in Application.OpenForms)
-				yield return form;
 	}
 }

@@ -139,7 +139,7 @@ public class JalleLiaTests : IDisposable
 	}
 
 	[Fact]
-	public void ActivationNeedsTheSameMajorVersionAndThisMachinesCertificate()
+	public void ActivationStoredForAnotherMachineDoesNotCountAndIsCleared()
 	{
 		JalleLia client = Client(1);
 		Assert.False(client.IsProductActivated());
