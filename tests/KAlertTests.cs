@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using OutlookStandIn;
@@ -101,8 +102,7 @@ public class KAlertTests : IDisposable
 	[Fact]
 	public void ForwardsTheDueRemindersInOneMailAndDismissesThem()
 	{
-		Start(EmailSettings[0], EmailSettings[1], EmailSettings[2], EmailSettings[3], EmailSettings[4], EmailSettings[5],
-			EmailSettings[6], EmailSettings[7], "bReminderDismissedAfterKAlert", "True");
+		Start(EmailSettings.Concat(new[] { "bReminderDismissedAfterKAlert", "True" }).ToArray());
 		string mail = Forwarded("add task t1 Subject=\"Call Bob\"", "add task t2 Subject=Report Importance=olImportanceHigh", "fire t1", "fire t2");
 		// The reminders come in the order of the add-in's table, which is not the order they fired.
 		Assert.Contains("--- Mail sent ---\nTo: ann@example.com\nSubject: Forwarded Reminder\n2 K'Alert\r\nTask: ", mail);
