@@ -120,6 +120,19 @@ public class KAlertTests : IDisposable
 	}
 
 	[Fact]
+	public void RemindersFiringWhileAPassReadsTheTableAreForwardedAfterwards()
+	{
+		Start(EmailSettings);
+		for (int i = 0; i < 300; i++)
+			Run("add task t" + i + " Subject=T" + i);
+		// The reminders fire again and again, on the host's thread, over the first pass of the timer.
+		for (DateTime end = DateTime.Now.AddSeconds(8); DateTime.Now < end; )
+			for (int i = 0; i < 300; i++)
+				host.Execute("fire t" + i);
+		Assert.Contains("Subject: Forwarded Reminder\n300 K'Alert", Forwarded());
+	}
+
+	[Fact]
 	public void SnoozeChangeAndDismissTakeAReminderOut()
 	{
 		Start(EmailSettings);

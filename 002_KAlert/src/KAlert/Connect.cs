@@ -220,28 +220,30 @@ namespace KAlert
 				// second pass while this one is still sending mail; the timer keeps firing on its
 				// own thread during the pass.
 				lastTimeCheckKAlert = DateTime.Now.AddDays(1);
-				// Reminders whose item no longer has a reminder set are dropped before the due
-				// check, so they are never forwarded.
-				RemoveAllObsoleteReminders();
-
-				System.Collections.ArrayList triggered_reminders = new System.Collections.ArrayList();
-				// Due reminders are gathered into a separate list first, because removing entries
-				// from the table while enumerating its keys would throw.
-				foreach(Microsoft.Office.Interop.Outlook.Reminder reminder in ReminderFiredTime_table.Keys)
-				{
-					// A reminder is due once its fire time plus the delay has passed. For example,
-					// fired at 10:00:00 with a delay of 60 gives 10:01:00, and the first tick
-					// after that picks it up.
-					if ( ((DateTime) ReminderFiredTime_table[reminder]).AddSeconds(nReminderTriggerDelaySeconds) < (DateTime.Now) )
-					{
-						triggered_reminders.Add(reminder);
-					}
-				}
-
-				// If forwarding throws, the due reminders stay in the table and are tried again on
-				// a later pass.
+				// If reading the reminders or forwarding throws, the due reminders stay in the
+				// table and are tried again on a later pass.
 				try
 				{
+					// Reminders whose item no longer has a reminder set are dropped before the due
+					// check, so they are never forwarded.
+					RemoveAllObsoleteReminders();
+
+					System.Collections.ArrayList triggered_reminders = new System.Collections.ArrayList();
+					// Due reminders are gathered into a separate list first, because removing entries
+					// from the table while enumerating its keys would throw. The host's reminder
+					// events change the table on their own thread, so they wait for the lock.
+					lock (ReminderFiredTime_table.SyncRoot)
+						foreach(Microsoft.Office.Interop.Outlook.Reminder reminder in ReminderFiredTime_table.Keys)
+						{
+							// A reminder is due once its fire time plus the delay has passed. For example,
+							// fired at 10:00:00 with a delay of 60 gives 10:01:00, and the first tick
+							// after that picks it up.
+							if ( ((DateTime) ReminderFiredTime_table[reminder]).AddSeconds(nReminderTriggerDelaySeconds) < (DateTime.Now) )
+							{
+								triggered_reminders.Add(reminder);
+							}
+						}
+
 					if (triggered_reminders.Count > 0)
 					{
 						// All due reminders go out together in one message, and are then removed
@@ -249,8 +251,9 @@ namespace KAlert
 						TriggerReminderForwarding(triggered_reminders);
 
 						// don't remove N times for N reminders
-						foreach (Microsoft.Office.Interop.Outlook.Reminder reminder in triggered_reminders)
-							ReminderFiredTime_table.Remove(reminder);
+						lock (ReminderFiredTime_table.SyncRoot)
+							foreach (Microsoft.Office.Interop.Outlook.Reminder reminder in triggered_reminders)
+								ReminderFiredTime_table.Remove(reminder);
 					}
 				}
 				catch (Exception ex)
@@ -258,7 +261,7 @@ namespace KAlert
 					Soldevio.Utility.MessageBoxException("Exception in Timer Event() : " + ex.Message);
 				}
 				// The check time is reset only after the pass ends, so the next pass comes at
-				// least five seconds after this one finishes, whether or not sending threw.
+				// least five seconds after this one finishes, whether or not it threw.
 				lastTimeCheckKAlert = DateTime.Now;
 			}
 		}
@@ -269,10 +272,10 @@ namespace KAlert
 
 			try
 			{
-                // CreateSubKey opens the key, or creates it if it is missing. Under LocalMachine
-                // this needs write access, so without it the catch logs the error and all settings
-                // keep their defaults.
-                Microsoft.Win32.RegistryKey master_key = Registry.LocalMachine.CreateSubKey(profile); 
+                // The key is opened for reading, so a user without write access to LocalMachine
+                // still gets the settings. Only a missing key is created, which needs write access;
+                // without it the catch logs the error and all settings keep their defaults.
+                Microsoft.Win32.RegistryKey master_key = Registry.LocalMachine.OpenSubKey(profile) ?? Registry.LocalMachine.CreateSubKey(profile); 
 				try
 				{
 					// Booleans are stored by SetValue as the strings "True" and "False", so the
@@ -339,7 +342,8 @@ namespace KAlert
 			if (!bKAlertActivated) return;
 			// Firing again replaces the stored time, so the delay counts from the most recent
 			// fire. The reminder object itself is the key.
-			ReminderFiredTime_table[reminder] = DateTime.Now;
+			lock (ReminderFiredTime_table.SyncRoot)
+				ReminderFiredTime_table[reminder] = DateTime.Now;
 		}
 
 		// triggered when a reminder is dismissed or other similiar event.
@@ -358,29 +362,34 @@ namespace KAlert
 			System.Collections.ArrayList activereminder_list = new System.Collections.ArrayList();
 			bool bReminderSet;
 
-			foreach (Microsoft.Office.Interop.Outlook.Reminder reminder in ReminderFiredTime_table.Keys)
+			// The host's reminder events and the timer's pass change the table on different
+			// threads, so each holds the lock while it reads or changes it.
+			lock (ReminderFiredTime_table.SyncRoot)
 			{
-				bReminderSet = false;
-				if (reminder.Item is Microsoft.Office.Interop.Outlook.TaskItem)
+				foreach (Microsoft.Office.Interop.Outlook.Reminder reminder in ReminderFiredTime_table.Keys)
 				{
-					bReminderSet = ((Microsoft.Office.Interop.Outlook.TaskItem) reminder.Item).ReminderSet;
+					bReminderSet = false;
+					if (reminder.Item is Microsoft.Office.Interop.Outlook.TaskItem)
+					{
+						bReminderSet = ((Microsoft.Office.Interop.Outlook.TaskItem) reminder.Item).ReminderSet;
+					}
+					else if (reminder.Item is Microsoft.Office.Interop.Outlook.AppointmentItem)
+					{
+						bReminderSet = ((Microsoft.Office.Interop.Outlook.AppointmentItem) reminder.Item).ReminderSet;
+					}
+					else if (reminder.Item is Microsoft.Office.Interop.Outlook.MailItem)
+					{
+						bReminderSet = ((Microsoft.Office.Interop.Outlook.MailItem) reminder.Item).ReminderSet;
+					}
+					if ( ! bReminderSet )
+						activereminder_list.Add(reminder);
 				}
-				else if (reminder.Item is Microsoft.Office.Interop.Outlook.AppointmentItem)
-				{
-					bReminderSet = ((Microsoft.Office.Interop.Outlook.AppointmentItem) reminder.Item).ReminderSet;
-				}
-				else if (reminder.Item is Microsoft.Office.Interop.Outlook.MailItem)
-				{
-					bReminderSet = ((Microsoft.Office.Interop.Outlook.MailItem) reminder.Item).ReminderSet;
-				}
-				if ( ! bReminderSet )
-					activereminder_list.Add(reminder);
-			}
 
-			// Removal is done in a second loop because the table cannot change while its keys are
-			// being enumerated.
-			foreach (Microsoft.Office.Interop.Outlook.Reminder reminder in activereminder_list)
-				ReminderFiredTime_table.Remove(reminder);
+				// Removal is done in a second loop because the table cannot change while its keys are
+				// being enumerated.
+				foreach (Microsoft.Office.Interop.Outlook.Reminder reminder in activereminder_list)
+					ReminderFiredTime_table.Remove(reminder);
+			}
 		}
 
 		// triggered when a reminder is snoozed
@@ -389,7 +398,8 @@ namespace KAlert
 			if (!bKAlertActivated) return;
 			// A snoozed reminder is taken out of the table; it comes back only when it fires
 			// again.
-			ReminderFiredTime_table.Remove(reminder);
+			lock (ReminderFiredTime_table.SyncRoot)
+				ReminderFiredTime_table.Remove(reminder);
 		}
 
 		// triggered when a reminder is changed and by any other similiar event
@@ -397,7 +407,8 @@ namespace KAlert
 		{
 			if (!bKAlertActivated) return;
 			// Any change to a reminder cancels the pending forward for it.
-			ReminderFiredTime_table.Remove(reminder);
+			lock (ReminderFiredTime_table.SyncRoot)
+				ReminderFiredTime_table.Remove(reminder);
 		}
 
 		private void TriggerReminderForwarding(System.Collections.ArrayList reminder_list)
@@ -442,10 +453,13 @@ namespace KAlert
 				{
 					Soldevio.Utility.MessageBoxException("Exception in Sending Reminder email to " + to_address +
 						" : " + e.Message);
+					// The timer's pass then keeps the reminders in its table, undismissed, and
+					// tries them again.
+					throw;
 				}
 			}
 
-			// Dismissal happens even if sending failed, since the send error is caught above.
+			// Dismissal happens only after the mail was sent, or for an action that sends none.
 			if (bReminderDismissedAfterKAlert)
 
 			// dismiss reminder after k'alert is triggered

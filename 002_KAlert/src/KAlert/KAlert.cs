@@ -578,13 +578,13 @@ namespace KAlert
             if (bKAlertActivated == true)
             {
                 // An empty value is checked first because Convert.ToInt32 below must only see
-                // digits.
-                if (TriggerDelaySeconds == "" || !Soldevio.Utility.IsAllDigit(TriggerDelaySeconds))
+                // digits that fit in an int.
+                int nDelaySeconds;
+                if (TriggerDelaySeconds == "" || !Soldevio.Utility.IsAllDigit(TriggerDelaySeconds) || !int.TryParse(TriggerDelaySeconds, out nDelaySeconds))
                 {
                     Soldevio.Utility.MessageBoxSimple("Invalid Trigger Condition (delay time in seconds)!");
                     return;
                 }
-                // A run of digits too long for an int makes Convert.ToInt32 throw here.
                 if (Convert.ToInt32(TriggerDelaySeconds) < 10)
                 {
                     Soldevio.Utility.MessageBoxSimple("Trigger delay time must be no less than 10 seconds!");
