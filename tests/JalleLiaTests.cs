@@ -91,6 +91,19 @@ public class JalleLiaTests : IDisposable
 	}
 
 	[Fact]
+	public void ClosingAConnectionThatIsNotOpenReturnsFalse()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		TCPConnector tcp = new TCPConnector((IPEndPoint)listener.LocalEndpoint);
+		Assert.False(tcp.CloseConnection());
+		Assert.True(tcp.SendMessage(new byte[] { 0 }));
+		Assert.True(tcp.CloseConnection());
+		Assert.False(tcp.CloseConnection());
+		listener.Stop();
+	}
+
+	[Fact]
 	public void ActivationSendsTheKeyAndMapsTheRefusal()
 	{
 		using (TestLicenseServer server = TestLicenseServer.Answering(1))

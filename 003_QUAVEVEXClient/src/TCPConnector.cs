@@ -38,7 +38,9 @@ namespace QUAVEVEX.Client
             try
             {
                 // IPv4 only, so the server endpoint must hold an IPv4 address or the connect
-                // fails.
+                // fails. A socket left from a dropped or failed connection is closed first.
+                if (tcp_socket != null)
+                    tcp_socket.Close();
                 tcp_socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 tcp_socket.Connect(IPEndPointServerAddr);
                 return true;
@@ -129,9 +131,9 @@ namespace QUAVEVEX.Client
 
         public bool CloseConnection()
         {
-            // Only a connected socket is closed and cleared; otherwise false is returned and the
-            // socket is kept.
-            if (tcp_socket.Connected)
+            // Only a connected socket is closed and cleared; otherwise, or with no socket yet,
+            // false is returned and the socket is kept.
+            if (tcp_socket != null && tcp_socket.Connected)
             {
                 try
                 {
