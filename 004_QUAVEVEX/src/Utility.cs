@@ -38,9 +38,9 @@ namespace QUAVEVEX
             }
             catch
             {
-                // Fallback has no trailing separator, so the log name is glued onto the folder
-                // name (e.g. "...\LocalQUAVEVEXLog_0315.txt") rather than placed inside it.
-                AppDataDirectory = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                // The fallback is the application-data folder itself, with the same trailing
+                // backslash.
+                AppDataDirectory = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\";
             }
 
             // The name is fixed at setup time from month and day only, e.g. March 5 gives
@@ -117,20 +117,22 @@ namespace QUAVEVEX
                 {
                     // Opens in append mode each call so the file is closed between writes and can
                     // be read while the program runs.
-                    StreamWriter sw = new StreamWriter(LogFileName, true);
+                    using (StreamWriter sw = new StreamWriter(LogFileName, true))
+                    {
+                        // DateTime.Now is read once, so the milliseconds belong to the same
+                        // second as the HH:mm:ss part.
+                        DateTime now = DateTime.Now;
+                        string str = now.ToString("HH:mm:ss");
+                        if (bMillisecond)
+                            str += "." + now.Millisecond.ToString("d3");
 
-                    // DateTime.Now is read twice, so the milliseconds can belong to a later second
-                    // than the HH:mm:ss part.
-                    string str = DateTime.Now.ToString("HH:mm:ss");
-                    if (bMillisecond)
-                        str += "." + DateTime.Now.Millisecond.ToString("d3");
+                        str += " " + prefix + ": " + message;
+                        sw.WriteLine(str);
 
-                    str += " " + prefix + ": " + message;
-                    sw.WriteLine(str);
-
-                    // An exception before Close leaves the writer unclosed until finalization; the
-                    // empty catch means logging never throws to callers.
-                    sw.Close();
+                        // The using block closes the writer even when writing throws; the empty
+                        // catch means logging never throws to callers.
+                        sw.Close();
+                    }
                 }
                 catch
                 {
