@@ -38,7 +38,7 @@ namespace KAlert
 		{
 			if (_connect_instance.bKAlertActivated)
 			{
-				buttonReminderForwarding.FaceId = 346;
+				buttonReminderForwarding.FaceId = (int) FACE_ID.Lightning;
 			
 				// There is no default case, so an unlisted action keeps the previous caption and
 				// tooltip while FaceId still changes.
@@ -63,7 +63,7 @@ namespace KAlert
 			{
 				buttonReminderForwarding.Caption = "No K'Alert";
 				buttonReminderForwarding.TooltipText = "Setting K'Alert Options";
-				buttonReminderForwarding.FaceId = 330;
+				buttonReminderForwarding.FaceId = (int) FACE_ID.Stop;
 			}
 		}
 
