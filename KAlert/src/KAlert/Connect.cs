@@ -359,7 +359,7 @@ namespace KAlert
 		private void RemoveAllObsoleteReminders()
 		{
 			if (!bKAlertActivated) return;
-			System.Collections.ArrayList activereminder_list = new System.Collections.ArrayList();
+			System.Collections.ArrayList obsolete_reminder_list = new System.Collections.ArrayList();
 			bool bReminderSet;
 
 			// The host's reminder events and the timer's pass change the table on different
@@ -382,12 +382,12 @@ namespace KAlert
 						bReminderSet = ((Microsoft.Office.Interop.Outlook.MailItem) reminder.Item).ReminderSet;
 					}
 					if ( ! bReminderSet )
-						activereminder_list.Add(reminder);
+						obsolete_reminder_list.Add(reminder);
 				}
 
 				// Removal is done in a second loop because the table cannot change while its keys are
 				// being enumerated.
-				foreach (Microsoft.Office.Interop.Outlook.Reminder reminder in activereminder_list)
+				foreach (Microsoft.Office.Interop.Outlook.Reminder reminder in obsolete_reminder_list)
 					ReminderFiredTime_table.Remove(reminder);
 			}
 		}
