@@ -419,7 +419,6 @@ namespace KAlert
 			// happens for any other option.
 			if (KAlertActionOption == KAlertActionEnum.EMail || KAlertActionOption == KAlertActionEnum.TextMessage)
 			{
-				string mail_store_id = "";
 				string to_address = "";
 				switch (KAlertActionOption)
 				{
