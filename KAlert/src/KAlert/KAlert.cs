@@ -96,7 +96,7 @@ namespace KAlert
 			// add supported mobile carrier for KAlert
 			//
 			foreach ( Soldevio.MobileCarrierEnum em in Enum.GetValues(typeof(Soldevio.MobileCarrierEnum))) 
-				comboBoxMobileService.Items.Add((em).ToString());
+				comboBoxMobileService.Items.Add(em.ToString());
 			// Select the first one in the list.
 			if ( comboBoxMobileService.Items.Count>0 ) comboBoxMobileService.SelectedIndex = 0;
 		}
