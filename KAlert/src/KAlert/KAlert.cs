@@ -577,15 +577,14 @@ namespace KAlert
             // are checked.
             if (bKAlertActivated == true)
             {
-                // An empty value is checked first because Convert.ToInt32 below must only see
-                // digits that fit in an int.
+                // The delay must be digits only and fit in an int.
                 int nDelaySeconds;
                 if (TriggerDelaySeconds == "" || !Soldevio.Utility.IsAllDigit(TriggerDelaySeconds) || !int.TryParse(TriggerDelaySeconds, out nDelaySeconds))
                 {
                     Soldevio.Utility.MessageBoxSimple("Invalid Trigger Condition (delay time in seconds)!");
                     return;
                 }
-                if (Convert.ToInt32(TriggerDelaySeconds) < 10)
+                if (nDelaySeconds < 10)
                 {
                     Soldevio.Utility.MessageBoxSimple("Trigger delay time must be no less than 10 seconds!");
                     return;
