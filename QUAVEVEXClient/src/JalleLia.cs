@@ -132,7 +132,7 @@ namespace QUAVEVEX.Client
 			for (int j=0; j< nWordCnt; j++)
 			{
 				short word_length = (short)word_list[j].Length;
-				Utility.ShortToBytes((short)word_length, out message_content[i], out message_content[i+1]);
+				Utility.ShortToBytes(word_length, out message_content[i], out message_content[i+1]);
 				i+=2;
 				if (j==0 || !bSecureEncoding)
                    UTF8Encoding.UTF8.GetBytes(word_list[j],0,word_length,message_content,i);
