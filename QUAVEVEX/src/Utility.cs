@@ -131,7 +131,6 @@ namespace QUAVEVEX
 
                         // The using block closes the writer even when writing throws; the empty
                         // catch means logging never throws to callers.
-                        sw.Close();
                     }
                 }
                 catch
